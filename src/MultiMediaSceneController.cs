@@ -15,9 +15,14 @@ public class MultimediaSceneController : MonoBehaviour {
 
     public void PickImage()
     {
+        UM_Camera.Instance.GetImageFromGallery(result => {
+            if (result.IsSucceeded)
+                SampleImage.sprite = Sprite.Create(result.image, new Rect(0f, 0f, result.image.width, result.image.height), new Vector2(0.5f, 0.5f));
+        });
     }
 
     public void SaveScreenshot()
     {
+        UM_Camera.Instance.SaveScreenshotToGallery();
     }
 }

@@ -79,7 +79,10 @@ namespace MILETEC
 
         public void RestorePurchases()
         {
-
+            if (CheckAdsRemovedPurchase())
+            {
+                Singleton<AdManager>.Instance.RegisterRemovedAdsPurchase();
+            }
         }
     }
 }

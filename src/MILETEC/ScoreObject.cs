@@ -31,6 +31,7 @@ namespace MILETEC
 			transform.localScale = Vector3.zero;
 			this.scaleBack = false;
 			this.overScale = false;
+			SetValue (this.value);
 		}
 
 		private void SetValue (float v)

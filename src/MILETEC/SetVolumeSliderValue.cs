@@ -14,7 +14,7 @@ namespace MILETEC
         void OnEnable()
         {
             // Only one of the two branches can run, since sType holds a single value.
-            if (sType == SoundManager.AudioType.BACKGROUND)
+            if (sType == SoundManager.AudioType.MUSIC)
             {
                 GetComponent<Slider>().value = Singleton<SoundManager>.Instance.VolumeMusic;
                 UpdateTextMusic();
