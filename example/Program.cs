@@ -110,7 +110,13 @@ namespace Example
                 default:
                     return "unknown command '" + string.Join(" ", words) + "'" + (inGame ? "" : " in this scene");
             }
+            string scene = SceneManager.GetActiveScene().name;
             EngineHost.RunFrame(FrameStep);
+            // A scene loaded at the end of that frame is shown as its first frame draws it.
+            if (SceneManager.GetActiveScene().name != scene)
+            {
+                EngineHost.RunFrame(FrameStep);
+            }
             return null;
         }
 
@@ -227,7 +233,7 @@ namespace Example
             Vector3 camera = Camera.main.transform.position;
             object border = typeof(BackgroundManager).GetField("backgroundBorder", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Singleton<BackgroundManager>.Instance);
             Func<string, string> side = name => ((float)border.GetType().GetField(name).GetValue(border)).ToString(CultureInfo.InvariantCulture);
-            return " | menu " + Singleton<GameGUI>.Instance.UIMenueState + " | game " + game.CurrentGameState + " " + game.CurrentGameMode + (game.Pause ? " paused" : "")
+            return " | menu " + Singleton<GameGUI>.Instance.UIMenueState + " | game " + game.CurrentGameState + " " + game.CurrentGameMode + (game.Pause ? " paused" : "") + " | coins owned " + game.GetCoinsOwned()
                 + " | camera " + camera.x.ToString(CultureInfo.InvariantCulture) + "," + camera.y.ToString(CultureInfo.InvariantCulture)
                 + " | background x " + side("left") + ".." + side("right") + " y " + side("bottom") + ".." + side("top");
         }
