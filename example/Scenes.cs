@@ -193,10 +193,6 @@ namespace Example
             GameObject sceneFade = Make("SceneFade", ui);
             sceneFade.AddComponent<Image>().color = new Color(0, 0, 0, 1);
             Add<SceneFadeInOut>(sceneFade, ("destroyAfterFadeIn", true), ("currentColor", new Color(0, 0, 0, 1)));
-            foreach (Transform scrollbar in new[] { balls.transform.GetChild(1), trails.transform.GetChild(1) })
-            {
-                scrollbar.gameObject.AddComponent<SetScrollbarValueOnEnable>();
-            }
 
             SetFields(gui, ("levelCompleteUI", levelComplete), ("levelFailedeUI", levelFailed), ("levelCompleteCoins", levelCompleteCoins),
                 ("loadingOverlay", loadingOverlay), ("scoreTarget", scoreTarget.transform), ("coinTarget", coinTarget.transform),
@@ -237,7 +233,9 @@ namespace Example
         {
             GameObject scrollView = Make(category, parent, active);
             GameObject content = Make(category + "Content", Make(category + "Viewport", scrollView.transform).transform);
-            Make(category + "Scrollbar", scrollView.transform).AddComponent<Scrollbar>();
+            GameObject scrollbar = Make(category + "Scrollbar", scrollView.transform);
+            scrollbar.AddComponent<Scrollbar>();
+            scrollbar.AddComponent<SetScrollbarValueOnEnable>();
             foreach ((string name, int price) in items)
             {
                 Button button = MakeButton(name, content.transform, null);
