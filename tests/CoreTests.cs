@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using Example;
 using MILETEC;
 using UnityEngine;
@@ -17,12 +15,7 @@ namespace Tests
         /// </summary>
         static string Grid()
         {
-            TextWriter console = Console.Out;
-            StringWriter screen = new StringWriter();
-            Console.SetOut(screen);
-            Program.PrintScreen();
-            Console.SetOut(console);
-            string line = screen.ToString().Split('\n')[0];
+            string line = Printed(Program.PrintScreen).Split('\n')[0];
             return line.Substring(line.IndexOf("background ") + 11);
         }
 

@@ -75,12 +75,20 @@ namespace Tests
         /// </summary>
         protected static string Printed(params string[] commands)
         {
+            return Printed(() => Do(commands));
+        }
+
+        /// <summary>
+        /// What is printed while the action runs.
+        /// </summary>
+        protected static string Printed(Action action)
+        {
             TextWriter console = Console.Out;
             StringWriter printed = new StringWriter();
             Console.SetOut(printed);
             try
             {
-                Do(commands);
+                action();
             }
             finally
             {
