@@ -111,7 +111,7 @@ namespace Example
 
             GameObject main = Make("MainMenue", ui);
             Add<RotateObject>(MakeImage("Logo", main.transform).gameObject, ("rotateSpeed", 90f), ("rotateDirection", new Vector3(0, 0, 1)));
-            MakeButton("Play", main.transform, gameManager.StartGameDefault);
+            MakeButton("Play", main.transform, gameManager.StartGameDefault).onClick.AddListener(gui.CleanGUIContainerElements);
             MakeButton("Levels", main.transform, gui.OpenLevels);
             MakeButton("Shop", main.transform, gui.OpenShop);
             MakeButton("Options", main.transform, gui.OpenOptions);
@@ -155,19 +155,21 @@ namespace Example
             GameObject coinTarget = Make("CoinTarget", play.transform);
             coinTarget.transform.localPosition = new Vector3(930, 1800, 0);
             GameObject spawnContainer = Make("ElementSpawnContainer", play.transform);
+            // The first child stays when a round starts; the popups spawned after it are cleared.
+            Make("SpawnedElements", spawnContainer.transform);
 
             GameObject pause = Make("PauseMenue", ui, false);
             MakeButton("Resume", pause.transform, gui.OpenPlay);
             MakeButton("PauseHome", pause.transform, gui.OpenMain);
 
             GameObject gameEnd = Make("GameEndMenue", ui, false);
-            MakeButton("Restart", gameEnd.transform, gameManager.RestartGame);
+            MakeButton("Restart", gameEnd.transform, gameManager.RestartGame).onClick.AddListener(gui.CleanGUIContainerElements);
             MakeButton("GameEndHome", gameEnd.transform, gui.OpenMain);
 
             GameObject levels = Make("LevelsMenue", ui, false);
             for (int id = 0; id < levelTable.items.Length; id++)
             {
-                MakeLevelButton(levels.transform, id);
+                MakeLevelButton(levels.transform, id, gui.CleanGUIContainerElements);
             }
             MakeButton("LevelsBack", levels.transform, gui.OpenMain);
 
@@ -179,8 +181,9 @@ namespace Example
             {
                 levelCompleteCoins[i] = MakeImage("LevelCompleteCoin" + (i + 1), gameEndLevels.transform, false).gameObject;
             }
-            GameObject nextLevel = MakeButton("NextLevel", gameEndLevels.transform, levelsManager.PlayNextLevel).gameObject;
-            MakeButton("LevelRestart", gameEndLevels.transform, gameManager.RestartGame);
+            Button nextLevel = MakeButton("NextLevel", gameEndLevels.transform, levelsManager.PlayNextLevel);
+            nextLevel.onClick.AddListener(gui.CleanGUIContainerElements);
+            MakeButton("LevelRestart", gameEndLevels.transform, gameManager.RestartGame).onClick.AddListener(gui.CleanGUIContainerElements);
             MakeButton("LevelEndHome", gameEndLevels.transform, gui.OpenMain);
 
             GameObject loadingOverlay = MakeImage("LoadingOverlay", ui, false).gameObject;
@@ -200,7 +203,7 @@ namespace Example
                 ("playMenueScoreText", scoreText), ("playMenueDiamondImage", diamondImage), ("uiPulse", pulse), ("soundDisabledImage", soundDisabled),
                 ("switchMenueEffect", switchMenueEffect), ("shopMenue", shop), ("howToPlayMenue", howToPlay), ("optionsMenue", options),
                 ("progressMenue", progress), ("pauseMenue", pause), ("playMenue", play), ("gameEndMenue", gameEnd), ("levelsMenue", levels),
-                ("gameEndLevelsMenue", gameEndLevels), ("mainMenue", main), ("distortBackground", distortBackground), ("nextLevelButton", nextLevel));
+                ("gameEndLevelsMenue", gameEndLevels), ("mainMenue", main), ("distortBackground", distortBackground), ("nextLevelButton", nextLevel.gameObject));
 
             // An effect from the effects pack, flying off in a random direction until it stops.
             GameObject effect = Make("CoinEffect");
@@ -209,7 +212,7 @@ namespace Example
             effect.AddComponent<CFX_Demo_Translate>();
         }
 
-        static void MakeLevelButton(Transform parent, int id)
+        static void MakeLevelButton(Transform parent, int id, UnityAction cleanSpawnedElements)
         {
             string name = "Level" + (id + 1);
             Button button = MakeButton(name, parent, null);
@@ -223,6 +226,7 @@ namespace Example
                 ("levelLockedImage", MakeImage(name + "Locked", button.transform).gameObject), ("backgroundImage", button.gameObject.AddComponent<Image>()),
                 ("collectedGoodys", collectedGoodys), ("goodys", goodys), ("category", 0), ("iD", id));
             button.onClick.AddListener(item.Pressed);
+            button.onClick.AddListener(cleanSpawnedElements);
         }
 
         /// <summary>

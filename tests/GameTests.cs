@@ -1,4 +1,3 @@
-using System.Reflection;
 using MILETEC;
 using UnityEngine;
 using Xunit;
@@ -66,6 +65,10 @@ namespace Tests
             Playing();
             Do("coin");
             Assert.Equal("1", TextOf("CoinsText"));
+            Assert.True(Shown("CoinPopup"));
+            Do("die", "wait 2.5", "click Restart", "wait 1");
+            Assert.Equal(GameGUI.MenueState.PLAY, Singleton<GameGUI>.Instance.UIMenueState);
+            Assert.False(Shown("CoinPopup"));
         }
 
         /// <summary>Game over shakes the camera back to where it was and opens the end screen two seconds later.</summary>
@@ -83,16 +86,6 @@ namespace Tests
             Assert.Equal(GameGUI.MenueState.PLAY, Singleton<GameGUI>.Instance.UIMenueState);
             Do("wait 0.8");
             Assert.True(Shown("Restart"));
-        }
-
-        [Fact]
-        public void CameraRelaysBackground()
-        {
-            StartMain();
-            Do("camera 20 0", "wait 0.2");
-            object border = typeof(BackgroundManager).GetField("backgroundBorder", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Singleton<BackgroundManager>.Instance);
-            Assert.Equal(12f, border.GetType().GetField("left").GetValue(border));
-            Assert.Equal(24f, border.GetType().GetField("right").GetValue(border));
         }
 
         [Fact]

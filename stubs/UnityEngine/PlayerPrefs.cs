@@ -73,12 +73,6 @@ namespace UnityEngine
             return values.ContainsKey(key);
         }
 
-        public static void DeleteAll()
-        {
-            Load();
-            values.Clear();
-        }
-
         public static void Save()
         {
             Load();

@@ -758,7 +758,6 @@ namespace UnityEngine
                     loads.Remove(operation);
                     LoadNow(operation.sceneName);
                     operation.progressValue = 1f;
-                    operation.done = true;
                 }
             }
         }

@@ -43,7 +43,6 @@ namespace UnityEngine
     {
         internal readonly string sceneName;
         internal float progressValue;
-        internal bool done;
 
         internal AsyncOperation(string sceneName)
         {
@@ -53,11 +52,6 @@ namespace UnityEngine
         public float progress
         {
             get { return progressValue; }
-        }
-
-        public bool isDone
-        {
-            get { return done; }
         }
 
         public bool allowSceneActivation { get; set; }
