@@ -73,7 +73,7 @@ namespace MILETEC
         public bool CheckLevelOnProgress(int category, int id)
         {
             // The first level of a category is in progress until it is completed.
-            return PlayerPrefs.GetInt("LevelProgress" + category, 0) == id;
+            return PlayerPrefs.GetInt(LevelProgressKey(category), 0) == id;
         }
 
         public bool CheckLevelComplete(int category, int id)
@@ -135,9 +135,9 @@ namespace MILETEC
                 PlayerPrefs.SetInt(key, goodys);
             }
             // Replaying an earlier level never moves the progress back.
-            if (PlayerPrefs.GetInt("LevelProgress" + loadedLevelCategory, 0) <= loadedLevelID)
+            if (PlayerPrefs.GetInt(LevelProgressKey(loadedLevelCategory), 0) <= loadedLevelID)
             {
-                PlayerPrefs.SetInt("LevelProgress" + loadedLevelCategory, loadedLevelID + 1);
+                PlayerPrefs.SetInt(LevelProgressKey(loadedLevelCategory), loadedLevelID + 1);
             }
             PlayerPrefs.Save();
 
@@ -154,6 +154,11 @@ namespace MILETEC
         private string LevelCompleteKey(int category, int id)
         {
             return "LevelComplete" + category + "_" + id;
+        }
+
+        private string LevelProgressKey(int category)
+        {
+            return "LevelProgress" + category;
         }
     }
 }

@@ -270,12 +270,11 @@ namespace UnityEngine
             {
                 return;
             }
-            if (behaviour.enabledFlag && !behaviour.live)
+            if (behaviour.enabledFlag)
             {
-                behaviour.live = true;
-                Send(behaviour, "OnEnable");
+                Wake(behaviour);
             }
-            else if (!behaviour.enabledFlag)
+            else
             {
                 Disable(behaviour);
             }
