@@ -132,6 +132,7 @@ public class BackgroundManager : Singleton<BackgroundManager>
         {
             for (int x = 0; x < activeBackgroundTilesCount; x++)
             {
+                Destroy(currentBackgroundTiles[x][y]);
                 currentBackgroundTiles[x][y] = BuildBackgroundItem(new Vector3(x * tileWidth - bMod * tileWidth, y * tileWidth - bMod * tileWidth, 100), Quaternion.identity);
                 currentBackgroundTiles[x][y].transform.SetParent(backgroundContainer.transform);
             }

@@ -20,6 +20,15 @@ namespace Tests
         }
 
         /// <summary>
+        /// How many tiles the background grid holds.
+        /// </summary>
+        static int Tiles()
+        {
+            object container = typeof(BackgroundManager).GetField("backgroundContainer", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(Singleton<BackgroundManager>.Instance);
+            return ((GameObject)container).transform.childCount;
+        }
+
+        /// <summary>
         /// An object of the test's own with one component, its fields set before it wakes.
         /// </summary>
         static T Make<T>(params (string field, object value)[] fields) where T : Component
@@ -37,7 +46,8 @@ namespace Tests
 
         /// <summary>
         /// One column and one row per frame after the camera, in each direction; Play rebuilds
-        /// the grid around the origin.
+        /// the grid around the origin, and opening the main menu lays it out again without leaving
+        /// the old tiles behind.
         /// </summary>
         [Fact]
         public void BackgroundFollowsCamera()
@@ -54,6 +64,9 @@ namespace Tests
             Assert.Equal("x -9..3 y -9..3", Grid());
             Do("click Play");
             Assert.Equal("x -6..6 y -6..6", Grid());
+            Do("camera 10 10", "wait 0.5", "die", "wait 2.5", "click GameEndHome", "wait 1");
+            Assert.Equal("x -6..6 y -6..6", Grid());
+            Assert.Equal(25, Tiles());
         }
 
         [Fact]

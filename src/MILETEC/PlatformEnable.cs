@@ -16,9 +16,16 @@ namespace MILETEC
 		// Use this for initialization
 		void Awake ()
 		{
-			// Only the android flag is checked: the object stays and this component is removed if
-			// it is set, otherwise the whole object is destroyed.
-			if (android) {
+			// The flag of the platform built for is checked: the object stays and this component is
+			// removed if it is set, otherwise the whole object is destroyed.
+#if UNITY_IOS
+			bool enabledOnPlatform = iOS;
+#elif UNITY_WP8
+			bool enabledOnPlatform = wp;
+#else
+			bool enabledOnPlatform = android;
+#endif
+			if (enabledOnPlatform) {
 				Object.Destroy (this);
 			} else {
 				Object.Destroy (this.gameObject);
