@@ -18,7 +18,7 @@ public class BackgroundManager : Singleton<BackgroundManager>
 
     private float tileWidth;
     private int borderMaxIndex;
-    private int bMod;
+    private int middleIndex;
     private GameObject backgroundContainer;
 
     [System.Serializable]
@@ -73,14 +73,14 @@ public class BackgroundManager : Singleton<BackgroundManager>
     /// Swaps every tile for a fresh template copy at the start layout around the origin; the border
     /// values stay as they are.
     /// </summary>
-    internal void UpdateCurrentBaGSh(int bg, int gd)
+    internal void RespawnBackgroundTiles(int bg, int gd)
     {
         for (int y = 0; y < activeBackgroundTilesCount; y++)
         {
             for (int x = 0; x < activeBackgroundTilesCount; x++)
             {
                     Destroy(currentBackgroundTiles[x][y]);
-                    currentBackgroundTiles[x][y] = BuildBackgroundItem(new Vector3(x * tileWidth - bMod * tileWidth, y * tileWidth - bMod * tileWidth, 100), Quaternion.identity);
+                    currentBackgroundTiles[x][y] = BuildBackgroundItem(new Vector3(x * tileWidth - middleIndex * tileWidth, y * tileWidth - middleIndex * tileWidth, 100), Quaternion.identity);
                     currentBackgroundTiles[x][y].transform.SetParent(backgroundContainer.transform);
             }
         }
@@ -116,34 +116,33 @@ public class BackgroundManager : Singleton<BackgroundManager>
 
     private GameObject BuildBackgroundItem(Vector3 pos, Quaternion quat)
     {
-        GameObject obj = Instantiate(backgroundTemplate, pos, quat) as GameObject;
-        return obj;
+        return Instantiate(backgroundTemplate, pos, quat) as GameObject;
     }
 
     private void SpawnStartBackground()
     {
         // Middle index that centres the grid on the origin: 5 tiles give 2, spanning -2 to +2
         // steps; 4 tiles also give 2, spanning -2 to +1.
-        bMod = Mathf.FloorToInt(activeBackgroundTilesCount / 2);
+        middleIndex = Mathf.FloorToInt(activeBackgroundTilesCount / 2);
 
-        borderMaxIndex = currentBackgroundTiles[bMod].Length - 1;
+        borderMaxIndex = currentBackgroundTiles[middleIndex].Length - 1;
 
         for (int y = 0; y < activeBackgroundTilesCount; y++)
         {
             for (int x = 0; x < activeBackgroundTilesCount; x++)
             {
                 Destroy(currentBackgroundTiles[x][y]);
-                currentBackgroundTiles[x][y] = BuildBackgroundItem(new Vector3(x * tileWidth - bMod * tileWidth, y * tileWidth - bMod * tileWidth, 100), Quaternion.identity);
+                currentBackgroundTiles[x][y] = BuildBackgroundItem(new Vector3(x * tileWidth - middleIndex * tileWidth, y * tileWidth - middleIndex * tileWidth, 100), Quaternion.identity);
                 currentBackgroundTiles[x][y].transform.SetParent(backgroundContainer.transform);
             }
         }
 
         // Borders hold the centre coordinates of the outer columns and rows, not their outer
         // edges.
-        backgroundBorder.left = currentBackgroundTiles[0][bMod].transform.position.x;
-        backgroundBorder.right = currentBackgroundTiles[borderMaxIndex][bMod].transform.position.x;
-        backgroundBorder.bottom = currentBackgroundTiles[bMod][0].transform.position.y;
-        backgroundBorder.top = currentBackgroundTiles[bMod][borderMaxIndex].transform.position.y;
+        backgroundBorder.left = currentBackgroundTiles[0][middleIndex].transform.position.x;
+        backgroundBorder.right = currentBackgroundTiles[borderMaxIndex][middleIndex].transform.position.x;
+        backgroundBorder.bottom = currentBackgroundTiles[middleIndex][0].transform.position.y;
+        backgroundBorder.top = currentBackgroundTiles[middleIndex][borderMaxIndex].transform.position.y;
     }
 
     /// <summary>
@@ -154,9 +153,9 @@ public class BackgroundManager : Singleton<BackgroundManager>
     {
         while (true)
         {
-            // Shift right once the camera is within bMod - 1 steps of the right column: with 5
-            // tiles that is one step.
-            if (backgroundBorder.right - CameraController.Instance.transform.position.x < tileWidth * (bMod - 1))
+            // Shift right once the camera is within middleIndex - 1 steps of the right column:
+            // with 5 tiles that is one step.
+            if (backgroundBorder.right - CameraController.Instance.transform.position.x < tileWidth * (middleIndex - 1))
             {
                 // The leaving column is destroyed before its slots are overwritten, otherwise
                 // those objects would no longer be referenced here.
@@ -186,7 +185,7 @@ public class BackgroundManager : Singleton<BackgroundManager>
                 backgroundBorder.left += tileWidth;
             }
 
-            if (CameraController.Instance.transform.position.x - backgroundBorder.left < tileWidth * (bMod - 1))
+            if (CameraController.Instance.transform.position.x - backgroundBorder.left < tileWidth * (middleIndex - 1))
             {
                 for (int i = 0; i < activeBackgroundTilesCount; i++)
                 {
@@ -211,7 +210,7 @@ public class BackgroundManager : Singleton<BackgroundManager>
                 backgroundBorder.left -= tileWidth;
             }
 
-            if (backgroundBorder.top - CameraController.Instance.transform.position.y < tileWidth * (bMod - 1))
+            if (backgroundBorder.top - CameraController.Instance.transform.position.y < tileWidth * (middleIndex - 1))
             {
                 for (int i = 0; i < activeBackgroundTilesCount; i++)
                 {
@@ -236,7 +235,7 @@ public class BackgroundManager : Singleton<BackgroundManager>
                 backgroundBorder.bottom += tileWidth;
             }
 
-            if (CameraController.Instance.transform.position.y - backgroundBorder.bottom < tileWidth * (bMod - 1))
+            if (CameraController.Instance.transform.position.y - backgroundBorder.bottom < tileWidth * (middleIndex - 1))
             {
                 for (int i = 0; i < activeBackgroundTilesCount; i++)
                 {
