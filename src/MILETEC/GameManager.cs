@@ -250,9 +250,9 @@ namespace MILETEC
         public void SpawnCoinObject(Vector3 worldPos)
         {
             Vector3 pos = Camera.main.WorldToScreenPoint(worldPos);
-            GameObject newScoreObject = (GameObject)Instantiate(coinObject, pos, Quaternion.identity);
-            newScoreObject.transform.SetParent(Singleton<GameGUI>.Instance.elementSpawnContainer, false);
-            newScoreObject.transform.localPosition = pos - Singleton<GameGUI>.Instance.transform.localPosition;
+            GameObject newCoinObject = (GameObject)Instantiate(coinObject, pos, Quaternion.identity);
+            newCoinObject.transform.SetParent(Singleton<GameGUI>.Instance.elementSpawnContainer, false);
+            newCoinObject.transform.localPosition = pos - Singleton<GameGUI>.Instance.transform.localPosition;
         }
 
         public void RestartGame()

@@ -171,7 +171,7 @@ namespace MILETEC
             this.soundActive = (!this.soundActive);
             PlayerPrefs.SetInt("SoundActive", Convert.ToInt32(this.soundActive));
             PlayerPrefs.Save();
-            AudioListener.volume = (float)Convert.ToInt32(this.soundActive);
+            AudioListener.volume = Convert.ToInt32(this.soundActive);
         }
 
         public void SetSoundOnOff(bool b)
@@ -179,7 +179,7 @@ namespace MILETEC
             this.soundActive = b;
             PlayerPrefs.SetInt("SoundActive", Convert.ToInt32(this.soundActive));
             PlayerPrefs.Save();
-            AudioListener.volume = (float)Convert.ToInt32(this.soundActive);
+            AudioListener.volume = Convert.ToInt32(this.soundActive);
         }
 
         private void InitVolume()
