@@ -21,7 +21,7 @@ namespace MILETEC
         private string WPInterstitialID;
         private bool interstitialReady;
         private bool canShowAd;
-        private int bannerID0;
+        private int bannerID;
         /// <summary>
         /// Static, so the ads state is shared by every instance and kept across scene loads.
         /// </summary>
@@ -30,7 +30,7 @@ namespace MILETEC
         [SerializeField]
         private GameObject AdsButton;
 
-        private int interstititalCount = INTERSTITIAL_COUNT;
+        private int interstitialCount = INTERSTITIAL_COUNT;
 
         void Awake()
         {
@@ -43,8 +43,8 @@ namespace MILETEC
             canShowAd = true;
         }
 
-        //Max 1 add in a minute
-        IEnumerator MaxAppPerMinute()
+        //Max 1 ad in a minute
+        IEnumerator MaxAdPerMinute()
         {
             canShowAd = false;
             yield return new WaitForSeconds(60);
@@ -115,9 +115,9 @@ namespace MILETEC
         public void HideAllAds()
         {
             showAds = false;
-            // Hides before destroying the banner; bannerID0 keeps the old id afterwards.
-            UM_AdManager.HideBanner(bannerID0);
-            UM_AdManager.DestroyBanner(bannerID0);
+            // Hides before destroying the banner; bannerID keeps the old id afterwards.
+            UM_AdManager.HideBanner(bannerID);
+            UM_AdManager.DestroyBanner(bannerID);
             HideRemoveAdsButton();
         }
 
@@ -132,31 +132,31 @@ namespace MILETEC
             return false;
         }
 
-        public void ShowIntertitialAd()
+        public void ShowInterstitialAd()
         {
             if (showAds)
             {
                 // With a count of 3 the fourth call is the first that may show an ad; the count is
                 // then reset.
-                if (interstititalCount <= 0)
+                if (interstitialCount <= 0)
                 {
                     // If the ad is not ready or was shown within the last minute, the count stays
                     // at zero and the next call tries again.
                     if(canShowAd&&interstitialReady)
                     {
-                        interstititalCount = INTERSTITIAL_COUNT;
+                        interstitialCount = INTERSTITIAL_COUNT;
                         UM_AdManager.ShowInterstitialAd();
-                        StartCoroutine("MaxAppPerMinute");
+                        StartCoroutine("MaxAdPerMinute");
                     }
                 }
                 else
                 {
-                    interstititalCount--;
+                    interstitialCount--;
                     // The count cannot reach below zero here because this branch only runs while
                     // it is above zero.
-                    if (interstititalCount < -1)
+                    if (interstitialCount < -1)
                     {
-                        interstititalCount = -1;
+                        interstitialCount = -1;
                     }
                 }
             }
@@ -173,11 +173,11 @@ namespace MILETEC
             {
                 if (b)
                 {
-                    UM_AdManager.ShowBanner(bannerID0);
+                    UM_AdManager.ShowBanner(bannerID);
                 }
                 else
                 {
-                    UM_AdManager.HideBanner(bannerID0);
+                    UM_AdManager.HideBanner(bannerID);
                 }
             }
             else
@@ -190,8 +190,8 @@ namespace MILETEC
         {
             // Destroys the previous banner before creating another, so only one banner id is ever
             // tracked.
-            UM_AdManager.DestroyBanner(bannerID0);
-            bannerID0 = UM_AdManager.CreateAdBanner(TextAnchor.LowerCenter);
+            UM_AdManager.DestroyBanner(bannerID);
+            bannerID = UM_AdManager.CreateAdBanner(TextAnchor.LowerCenter);
         }
 
         private void InitAds()

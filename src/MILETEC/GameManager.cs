@@ -190,7 +190,7 @@ namespace MILETEC
                 StartCoroutine("GameEndingCoroutine");
 
                 Singleton<PlatformServiceManager>.Instance.SubmitAllLeaderboardScores();
-                Singleton<PlatformServiceManager>.Instance.UnlockScoreArchievements();
+                Singleton<PlatformServiceManager>.Instance.UnlockScoreAchievements();
 
                 if (gameMode == GameMode.LEVELS)
                 {
@@ -206,7 +206,7 @@ namespace MILETEC
             // ad.
             yield return new WaitForSeconds(2);
             Singleton<GameGUI>.Instance.OpenGameEndScreen();
-            Singleton<AdManager>.Instance.ShowIntertitialAd();
+            Singleton<AdManager>.Instance.ShowInterstitialAd();
         }
 
         public void AddScore(float s)

@@ -34,7 +34,7 @@ namespace MILETEC
             UM_GameServiceManager.instance.SubmitScore(coinsCollectedLeaderboardID, (long)Singleton<GameManager>.Instance.GetCoinsCollected());
         }
 
-        public void UnlockScoreArchievements()
+        public void UnlockScoreAchievements()
         {
             for (int i = 0; i < scoreAchievementIDs.Length; i++)
             {
