@@ -4,7 +4,7 @@ using UnityEngine.SceneManagement;
 
 public class WP8NativePreviewBackButton : WPNFeaturePreview
 {
-	string initalSceneName = "scene";
+	string initialSceneName = "scene";
 
 	public static WP8NativePreviewBackButton Create()
 	{
@@ -17,7 +17,7 @@ public class WP8NativePreviewBackButton : WPNFeaturePreview
     	DontDestroyOnLoad(this.gameObject);
 		// The scene active when this wakes is where Back returns, and the button stays hidden
 		// while that scene is active.
-		initalSceneName = SceneManager.GetActiveScene().name;
+		initialSceneName = SceneManager.GetActiveScene().name;
 	}
 
     void OnGUI() 
@@ -26,14 +26,14 @@ public class WP8NativePreviewBackButton : WPNFeaturePreview
 		float x = Screen.width - width*1.2f;
 		float y = width*0.2f;
 
-		if(SceneManager.GetActiveScene().name.Equals(initalSceneName))
+		if(SceneManager.GetActiveScene().name.Equals(initialSceneName))
 			return;
 
 		Color c = GUI.color;
 		GUI.color = Color.green;
 		if(GUI.Button(new Rect(x,y,width,width*0.4f),"Back"))
 		{
-			SceneManager.LoadScene(initalSceneName);
+			SceneManager.LoadScene(initialSceneName);
 		}
 		GUI.color = c;
     }
