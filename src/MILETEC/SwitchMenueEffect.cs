@@ -35,11 +35,11 @@ namespace MILETEC
             effectImage.gameObject.SetActive(false);
         }
 
-        public void PlayEffect(GameObject g, GameObject g2, GameGUI.MenueHandle handle)
+        public void PlayEffect(GameObject menueFrom, GameObject menueTo, GameGUI.MenueHandle handle)
         {
             handleFunctionBuffer = handle;
-            this.menueObjectFrom = g;
-            this.menueObjectTo = g2;
+            this.menueObjectFrom = menueFrom;
+            this.menueObjectTo = menueTo;
             menueObjectTo.SetActive(false);
             this.fadeState = FadeState.FADE_IN;
             this.effectImage.gameObject.SetActive(true);
@@ -49,10 +49,10 @@ namespace MILETEC
         /// Leaves menueObjectFrom as the last value set, which the fade still deactivates at full
         /// cover.
         /// </summary>
-        public void PlayEffect(GameObject g2, GameGUI.MenueHandle handle)
+        public void PlayEffect(GameObject menueTo, GameGUI.MenueHandle handle)
         {
             handleFunctionBuffer = handle;
-            this.menueObjectTo = g2;
+            this.menueObjectTo = menueTo;
             menueObjectTo.SetActive(false);
             this.fadeState = FadeState.FADE_IN;
             this.effectImage.gameObject.SetActive(true);
