@@ -4,23 +4,23 @@ using UnityEngine;
 public class CFX_AutoStopLoopedEffect : MonoBehaviour
 {
     public float effectDuration = 2.5f;
-    float d;
+    float timeLeft;
   
     /// <summary>
     /// The countdown restarts on each enable, so reused effects stop again.
     /// </summary>
     void OnEnable()
     {
-        d = effectDuration;
+        timeLeft = effectDuration;
     }
 
     void Update () 
     {
         // Stops only once per enable. A duration of zero or less never stops the effect.
-        if(d > 0)
+        if(timeLeft > 0)
         {
-            d -= Time.deltaTime;
-            if(d <= 0)
+            timeLeft -= Time.deltaTime;
+            if(timeLeft <= 0)
             {   
                 // Passing true also stops child systems. Particles already emitted finish their
                 // lifetime.
