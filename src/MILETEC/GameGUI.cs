@@ -514,62 +514,62 @@ namespace MILETEC
 			case MenueState.MAIN:
 				switch (oldMenueState) {
 				case MenueState.OPTIONS:
-					DisableAllMenuesExept (optionsMenue, mainMenue);
+					DisableAllMenuesExcept (optionsMenue, mainMenue);
 					switchMenueEffect.PlayEffect (optionsMenue, mainMenue, OnOpenMain);
 					break;
 				case MenueState.HOW_TO_PLAY:
-					DisableAllMenuesExept (howToPlayMenue, mainMenue);
+					DisableAllMenuesExcept (howToPlayMenue, mainMenue);
 					switchMenueEffect.PlayEffect (howToPlayMenue, mainMenue, OnOpenMain);
 					break;
 				case MenueState.GAME_END_SCREEN:
-					DisableAllMenuesExept (gameEndMenue, mainMenue);
+					DisableAllMenuesExcept (gameEndMenue, mainMenue);
 					switchMenueEffect.PlayEffect (gameEndMenue, mainMenue, OnOpenMain);
 					// Leaving a running or finished game for the main menu also tells GameManager
 					// the game was quit.
 					Singleton<GameManager>.Instance.OnQuitGame ();
 					break;
 				case MenueState.PAUSE:
-					DisableAllMenuesExept (pauseMenue, mainMenue);
+					DisableAllMenuesExcept (pauseMenue, mainMenue);
 					switchMenueEffect.PlayEffect (pauseMenue, mainMenue, OnOpenMain);
 					Singleton<GameManager>.Instance.OnQuitGame ();
 					break;
 				case MenueState.SHOP:
-					DisableAllMenuesExept (shopMenue, mainMenue);
+					DisableAllMenuesExcept (shopMenue, mainMenue);
 					switchMenueEffect.PlayEffect (shopMenue, mainMenue, OnOpenMain);
 					break;
 				case MenueState.PROGRESS:
-					DisableAllMenuesExept (progressMenue, mainMenue);
+					DisableAllMenuesExcept (progressMenue, mainMenue);
 					switchMenueEffect.PlayEffect (progressMenue, mainMenue, OnOpenMain);
 					break;
 				case MenueState.GAME_END_SCREEN_LEVELS:
-					DisableAllMenuesExept (gameEndLevelsMenue, mainMenue);
+					DisableAllMenuesExcept (gameEndLevelsMenue, mainMenue);
 					switchMenueEffect.PlayEffect (gameEndLevelsMenue, mainMenue, OnOpenMain);
 					Singleton<GameManager>.Instance.OnQuitGame ();
 					break;
 				case MenueState.LEVELS:
-					DisableAllMenuesExept (levelsMenue, mainMenue);
+					DisableAllMenuesExcept (levelsMenue, mainMenue);
 					switchMenueEffect.PlayEffect (levelsMenue, mainMenue, OnOpenMain);
 					break;
 				}
 				break;
 			case MenueState.OPTIONS:
-				DisableAllMenuesExept (mainMenue, optionsMenue);
+				DisableAllMenuesExcept (mainMenue, optionsMenue);
 				switchMenueEffect.PlayEffect (mainMenue, optionsMenue, OnOpenOptions);
 				break;
 			case MenueState.SHOP:
-				DisableAllMenuesExept (mainMenue, shopMenue);
+				DisableAllMenuesExcept (mainMenue, shopMenue);
 				switchMenueEffect.PlayEffect (mainMenue, shopMenue, OnOpenShop);
 				break;
 			case MenueState.HOW_TO_PLAY:
-				DisableAllMenuesExept (mainMenue, howToPlayMenue);
+				DisableAllMenuesExcept (mainMenue, howToPlayMenue);
 				switchMenueEffect.PlayEffect (mainMenue, howToPlayMenue, OnOpenHowToPlay);
 				break;
 			case MenueState.GAME_END_SCREEN:
-				DisableAllMenuesExept (playMenue, gameEndMenue);
+				DisableAllMenuesExcept (playMenue, gameEndMenue);
 				switchMenueEffect.PlayEffect (playMenue, gameEndMenue, OnOpenGameEnd);
 				break;
 			case MenueState.PAUSE:
-				DisableAllMenuesExept (playMenue, pauseMenue);
+				DisableAllMenuesExcept (playMenue, pauseMenue);
 				// Pause calls OnOpenPause right away and again through the single-panel effect, so
 				// its listeners run twice.
 				OnOpenPause ();
@@ -578,38 +578,38 @@ namespace MILETEC
 			case MenueState.PLAY:
 				switch (oldMenueState) {
 				case MenueState.MAIN:
-					DisableAllMenuesExept (mainMenue, playMenue);
+					DisableAllMenuesExcept (mainMenue, playMenue);
 					switchMenueEffect.PlayEffect (mainMenue, playMenue, OnOpenPlay);
 					break;
 				case MenueState.LEVELS:
-					DisableAllMenuesExept (levelsMenue, playMenue);
+					DisableAllMenuesExcept (levelsMenue, playMenue);
 					switchMenueEffect.PlayEffect (levelsMenue, playMenue, OnOpenPlay);
 					break;
 				case MenueState.PAUSE:
-					DisableAllMenuesExept (pauseMenue, playMenue);
+					DisableAllMenuesExcept (pauseMenue, playMenue);
 					switchMenueEffect.PlayEffect (pauseMenue, playMenue, OnOpenPlay);
 					break;
 				case MenueState.GAME_END_SCREEN:
-					DisableAllMenuesExept (gameEndMenue, playMenue);
+					DisableAllMenuesExcept (gameEndMenue, playMenue);
 					switchMenueEffect.PlayEffect (gameEndMenue, playMenue, OnOpenPlay);
 					break;
 				case MenueState.GAME_END_SCREEN_LEVELS:
-					DisableAllMenuesExept (gameEndLevelsMenue, playMenue);
+					DisableAllMenuesExcept (gameEndLevelsMenue, playMenue);
 					switchMenueEffect.PlayEffect (gameEndLevelsMenue, playMenue, OnOpenPlay);
 					break;
 				}
 				break;
 			
 			case MenueState.PROGRESS:
-				DisableAllMenuesExept (progressMenue, mainMenue);
+				DisableAllMenuesExcept (progressMenue, mainMenue);
 				switchMenueEffect.PlayEffect (mainMenue, progressMenue, OnOpenProgress);
 				break;
 			case MenueState.GAME_END_SCREEN_LEVELS:
-				DisableAllMenuesExept (playMenue, gameEndLevelsMenue);
+				DisableAllMenuesExcept (playMenue, gameEndLevelsMenue);
 				switchMenueEffect.PlayEffect (playMenue, gameEndLevelsMenue, OnOpenGameEndLevels);
 				break;
 			case MenueState.LEVELS:
-				DisableAllMenuesExept (mainMenue, levelsMenue);
+				DisableAllMenuesExcept (mainMenue, levelsMenue);
 				switchMenueEffect.PlayEffect (mainMenue, levelsMenue, OnOpenLevels);
 				break;
 			}
@@ -619,7 +619,7 @@ namespace MILETEC
 		/// Turns off every menu panel and then turns on only the panels passed in; during a
 		/// transition that is usually the panel being left and the panel being entered.
 		/// </summary>
-		void DisableAllMenuesExept (params GameObject[] g)
+		void DisableAllMenuesExcept (params GameObject[] g)
 		{
 			mainMenue.SetActive (false);
 			howToPlayMenue.SetActive (false);
